@@ -1,5 +1,5 @@
 using System;
-using CloudAPI;
+using FSCloudWebAPI;
 using Utility;
 
 namespace CloudSupport
@@ -21,32 +21,32 @@ namespace CloudSupport
 
         private bool PullAndApplyCloudReg()
         {
-            using (RALRAREXLog.Log.InfoCall())
+            using (BSSLog.Log.InfoCall())
             {
                 try
                 {
                     string file = PullCloudRegForOrg();
                     if (string.IsNullOrEmpty(file) == false)
                     {
-                        RALRAREXLog.Info("Running command: " + "regedit.exe / s " + file);
+                        BSSLog.Info("Running command: " + "regedit.exe / s " + file);
                         var p = System.Diagnostics.Process.Start("regedit.exe", "/s \"" + file + "\"");
                         p.WaitForExit();
 
-                        RALRAREXLog.Info(String.Format("Process.Start result: {0}", p.ExitCode));
+                        BSSLog.Info(String.Format("Process.Start result: {0}", p.ExitCode));
 
                         return true;
                     }
                     else
-                        RALRAREXLog.Log.Warn("cloud.reg not applied.  Most likely it didn't change");
+                        BSSLog.Log.Warn("cloud.reg not applied.  Most likely it didn't change");
                 }
-                catch (Exception ex) { RALRAREXLog.Error(ex); }
+                catch (Exception ex) { BSSLog.Error(ex); }
 
                 return false;
             }
         }
         private bool PullFileUpdates()
         {
-            using (RALRAREXLog.Log.InfoCall())
+            using (BSSLog.Log.InfoCall())
             {
             }
 
@@ -55,7 +55,7 @@ namespace CloudSupport
         
         public override bool Pull()
         {
-            using (RALRAREXLog.Log.InfoCall())
+            using (BSSLog.Log.InfoCall())
             {
                 return PullAndApplyCloudReg();//only Slave should pull the .reg file
             }
@@ -66,7 +66,7 @@ namespace CloudSupport
         {
             bool bRet = false;
 
-            using (RALRAREXLog.Log.InfoCall())
+            using (BSSLog.Log.InfoCall())
             {
                 try
                 {
@@ -88,7 +88,7 @@ namespace CloudSupport
                                 bRet = true;
                             }
                 }
-                catch (Exception ex) { RALRAREXLog.Error(ex); }
+                catch (Exception ex) { BSSLog.Error(ex); }
             }
 
             return bRet;

@@ -1,4 +1,3 @@
-using FileSureCloud;
 using FSCloudWebAPI;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System;
@@ -132,11 +131,13 @@ namespace CloudSupport
 
                     // The shared "LocalSummaries" region is 1 MiB (1048576 bytes). Summaries
                     // longer than that cannot be passed through it.
-                    MemoryMappedIPC mmIPC = new MemoryMappedIPC("LocalSummaries", 1048576, false, false);
+                    FileMapping fMap = new FileMapping();
 
                     try
                     {
-                        summaries = mmIPC.ReadAll();
+                        fMap.Attach("LocalSummaries", 1048576);
+                        summaries = fMap.ReadEntireFile();
+                        fMap.Detach();
                     }
                     catch (Exception ex)
                     {

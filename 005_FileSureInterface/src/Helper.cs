@@ -37,7 +37,7 @@ namespace FileSureInterface
             }
 		}
 
-        private static int PortUsed
+        public static int PortUsed
         {
             get
             {

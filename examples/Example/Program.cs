@@ -1,8 +1,12 @@
-// Example of the library jobs no program runs: Utility's WildcardEventFilters.
+// Example of the library jobs no program runs: Utility's WildcardEventFilters and the cloud
+// library's master side.
 //   Example.exe filters EVENTID LOGNAME SOURCE MESSAGE [INSERTION-STRING ...]
+//   Example.exe master LOGFOLDER DATAFOLDER   (the organization comes from the FileSure settings)
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
+using CloudSupport;
 using Utility;
 
 namespace Example
@@ -13,7 +17,10 @@ namespace Example
         {
             if (args.Length >= 5 && args[0] == "filters")
                 return Filters(args);
+            if (args.Length == 3 && args[0] == "master")
+                return Master(args[1], args[2]);
             Console.WriteLine("usage: Example.exe filters EVENTID LOGNAME SOURCE MESSAGE [INSERTION-STRING ...]");
+            Console.WriteLine("       Example.exe master LOGFOLDER DATAFOLDER");
             return 2;
         }
 
@@ -42,6 +49,26 @@ namespace Example
 
             Console.WriteLine("matches filters: {0}", filters.MatchesFilters(evt));
             Console.WriteLine("matches filters without description: {0}", filters.MatchesFiltersIgnoreDescripton(evt));
+            return 0;
+        }
+
+        /// <summary>
+        /// Pushes DATAFOLDER/Cloud.reg less its machine-private lines, pulls the other machines'
+        /// logs and summaries into LOGFOLDER/machine/ and lists the container.
+        /// </summary>
+        static int Master(string logFolder, string dataFolder)
+        {
+            MasterToAzure master = new MasterToAzure(logFolder, "", dataFolder);
+            Console.WriteLine("push Cloud.reg: {0}", master.Push());
+            Console.WriteLine("pull logs: {0}", master.Pull());
+            Console.WriteLine("pull summaries: {0}", master.PullSummariesForOrg(""));
+            var blobs = master.ListBlobs();
+            if (blobs == null)
+                return 1;
+            foreach (StringDateTime blob in blobs)
+                Console.WriteLine("blob: {0}", blob);
+            foreach (string file in Directory.GetFiles(logFolder, "*", SearchOption.AllDirectories))
+                Console.WriteLine("pulled: {0}", file);
             return 0;
         }
 
