@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Installs what is missing, builds everything and runs the tests, with Azurite serving blob
-# storage on 127.0.0.1:10000 and the registry in a temporary folder while they run.
+# storage on 127.0.0.1:10000, the registry in a temporary folder and an X display (Xvfb).
 set -euo pipefail
 cd "$(dirname "$0")"
 need=""
@@ -16,4 +16,4 @@ export MONO_REGISTRY_PATH=$(mktemp -d) MONO_IOMAP=all
 node_modules/.bin/azurite-blob --location "$(mktemp -d)" --blobHost 127.0.0.1 --silent &
 trap "kill -9 $!" EXIT
 for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/10000) 2>/dev/null && break; sleep 1; done
-mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll
+xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll

@@ -18,6 +18,8 @@ namespace TrayAlert
         private int m_summaryIndexToDisplay, m_tryCount, iDelay = 30;
         private IFileSureService m_iFileSure = null;
         private List<uint> m_lockedProcesses;
+        // StopTray broadcasts this message to close the tray; 0 where it can't be registered.
+        private uint m_shutdownMessage = UsefulFunctions.RegisterWindowMessage("ShutdownCloudTray");
 
         public Form1()
         {
@@ -45,7 +47,7 @@ namespace TrayAlert
         /// <summary>
         /// Keeps the form hidden when the message loop first shows it, until ShowGrid sets
         /// m_allowVisible. The handle is still created, so the form has a window even while never
-        /// shown.
+        /// shown, and Load is raised then, as a hidden form gets no Load of its own.
         /// </summary>
         protected override void SetVisibleCore(bool value)
         {
@@ -55,9 +57,17 @@ namespace TrayAlert
                 if (!this.IsHandleCreated)
                 {
                     this.CreateHandle();
+                    this.OnLoad(EventArgs.Empty);
                 }
             }
             base.SetVisibleCore(value);
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            if (m_shutdownMessage != 0 && m.Msg == (int)m_shutdownMessage)
+                Close();
+            base.WndProc(ref m);
         }
 
         private void ConnectToService()
