@@ -19,6 +19,7 @@ namespace Tests
     {
         const string Alerts = "/dev/shm/FileSureAlerts", LockedProcesses = "/dev/shm/FileSureLockedProcesses";
         readonly string m_rules = Path.GetTempFileName();
+        readonly List<Form1> m_forms = new List<Form1>();
         bool m_closed;
 
         public TrayAlertTests()
@@ -30,8 +31,17 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Under Mono a tray icon disposed while it shows a balloon is still finalized, and fails
+        /// at the end of the run: each icon is hidden first.
+        /// </summary>
         public void Dispose()
         {
+            foreach (Form1 form in m_forms)
+            {
+                Field<NotifyIcon>(form, "niTrayIcon").Visible = false;
+                form.Dispose();
+            }
             File.Delete(m_rules);
             File.Delete(Alerts);
             File.Delete(LockedProcesses);
@@ -42,6 +52,7 @@ namespace Tests
             Form1 form = new Form1();
             form.FormClosed += delegate { m_closed = true; };
             form.Visible = true;
+            m_forms.Add(form);
             return form;
         }
 
@@ -76,7 +87,6 @@ namespace Tests
             File.WriteAllText(Alerts, "\0");
             Call(form, "tmCheckForAlert_Tick");
             Assert.False(icon.Visible);
-            form.Dispose();
         }
 
         [Fact]
@@ -100,7 +110,6 @@ namespace Tests
             Assert.Equal("Viewing 1 of 2", viewing.Text);
             Call(form, "bnClose_Click");
             Assert.False(form.Visible);
-            form.Dispose();
         }
 
         [Fact]
@@ -131,7 +140,6 @@ namespace Tests
                 Call(form, "tmBuildExcludeListAndExitCheck_Tick");
                 Assert.Empty(Field<List<string>>(Protector(form), "m_protectedPatterns"));
                 Assert.True(Field<bool>(Protector(form), "m_blocksPrint"));
-                form.Dispose();
             }
             finally
             {
@@ -146,7 +154,6 @@ namespace Tests
             File.WriteAllText(LockedProcesses, pid + ", 999999");
             Form1 form = Start();
             Assert.False(Field<Timer>(form, "tmUpdateLockedPIDList").Enabled);
-            form.Dispose();
 
             using (RegistryKey key = CloudSupportTests.FileSureKey())
                 key.SetValue("DLP", 1, RegistryValueKind.DWord);
@@ -156,7 +163,6 @@ namespace Tests
             Assert.Equal(new uint[] { (uint)pid, 999999 }, Field<List<uint>>(Protector(form), "m_lockedProcesses"));
             Assert.Equal(new uint[] { (uint)pid }, Field<List<uint>>(form, "m_lockedProcesses"));
             Assert.Contains(Application.OpenForms.Cast<Form>(), f => f.Text == "FileSure Vault");
-            form.Dispose();
         }
 
         [Fact]
