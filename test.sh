@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 need=""
-command -v mono >/dev/null && command -v mono-service >/dev/null && command -v xvfb-run >/dev/null || need="mono-complete mono-4.0-service xvfb"
+command -v mono >/dev/null && command -v mono-service >/dev/null && command -v xvfb-run >/dev/null && command -v xauth >/dev/null || need="mono-complete mono-4.0-service xvfb xauth"
 command -v npm >/dev/null || need="$need nodejs npm"
 if [ -n "$need" ]; then
     apt-get update -qq
