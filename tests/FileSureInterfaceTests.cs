@@ -10,8 +10,7 @@ namespace Tests
         [Fact]
         public void ProcessLockingFollowsTheDLPValue()
         {
-            string keyName = IntPtr.Size == 8 ? @"SOFTWARE\Wow6432Node\DorleMex Software\FileSure" : @"SOFTWARE\DorleMex Software\FileSure";
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyName))
+            using (RegistryKey key = CloudSupportTests.FileSureKey())
             {
                 key.DeleteValue("DLP", false);
                 Assert.False(Helper.HasProcessLocking);
