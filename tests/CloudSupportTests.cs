@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Remoting.Channels.Tcp;
 using CloudSupport;
 using Microsoft.WindowsAzure.Storage;
@@ -112,12 +114,24 @@ namespace Tests
             Assert.Null(Blob(Machine + "|summary.txt"));
             File.Delete("/dev/shm/LocalSummaries");
             Assert.False(slave.PushSummariesNow());
+
+            // A failed upload is pushed again once storage takes it.
+            m_container.Delete();
+            WriteSummaries("after the failure");
+            Assert.False(slave.PushSummariesNow());
+            m_container.Create();
+            Assert.True(slave.PushSummariesNow());
+            Assert.Equal("after the failure", Blob(Machine + "|summary.txt"));
         }
 
         [Fact]
         public void SlavePullsAndAppliesTheMastersCloudReg()
         {
             Upload("master|cloud.reg", "Windows Registry Editor Version 5.00\r\n\r\n[HKEY_LOCAL_MACHINE\\SOFTWARE\\Pulled]\r\n\"RuleSet\"=\"from the master\"\r\n\"Seats\"=dword:0000000a\r\n");
+            // A download that fails (here: a folder where the file goes) gives no file to apply.
+            Directory.CreateDirectory(Path.Combine(m_data, "cloud.reg"));
+            Assert.Equal("", new SlaveToAzure(m_logs, m_data).PullCloudRegForOrg());
+            Directory.Delete(Path.Combine(m_data, "cloud.reg"));
             string cwd = Environment.CurrentDirectory;
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             try
@@ -161,6 +175,24 @@ namespace Tests
             Assert.Equal(new[] { "other" }, Directory.GetDirectories(m_logs).Select(Path.GetFileName).ToArray());
             Assert.False(File.Exists(Path.Combine(m_root, "escaped.bsa")));
             Assert.False(master.Pull());
+
+            // An expired cached token is replaced, also on a machine east of UTC.
+            string expired = m_container.Uri + m_container.GetSharedAccessSignature(new SharedAccessBlobPolicy() { Permissions = SharedAccessBlobPermissions.Read | SharedAccessBlobPermissions.List, SharedAccessExpiryTime = DateTimeOffset.UtcNow.AddMinutes(-5) });
+            typeof(TalkToAzure).GetField("m_SAS", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(master, expired);
+            Upload("other|late.bsa", "late log");
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Assert.True(master.Pull());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+            Assert.Equal("late log", File.ReadAllText(Path.Combine(m_logs, "other", "late.bsa")));
         }
 
         [Fact]
@@ -172,6 +204,16 @@ namespace Tests
             Assert.True(master.PullSummariesForOrg(""));
             Assert.Equal(new[] { Path.Combine(m_logs, "other", "summary.txt") }, Directory.GetFiles(m_logs, "*", SearchOption.AllDirectories));
             Assert.Equal(new[] { "other|summary.txt", "other|x.bsa" }, master.ListBlobs().Select(b => b.Name).OrderBy(n => n).ToArray());
+
+            // One instance for several organizations reads each one's own container.
+            string org2 = Guid.NewGuid().ToString();
+            CloudBlobContainer second = m_container.ServiceClient.GetContainerReference(org2);
+            second.Create();
+            second.GetBlockBlobReference("second|summary.txt").UploadText("second summary");
+            TalkToAzure orgs = new TalkToAzure(m_logs, new Dictionary<string, string>() { { m_container.Name, "first" }, { org2, "second" } });
+            Assert.True(orgs.PullSummariesForOrg(m_container.Name, true));
+            Assert.True(orgs.PullSummariesForOrg(org2, true));
+            Assert.Equal("second summary", File.ReadAllText(Path.Combine(m_logs, org2, "second", "summary.txt")));
         }
 
         [Fact]
@@ -211,7 +253,7 @@ namespace Tests
             }
             Assert.Equal("ab-12", FileSureSupport.OrganizationID);
             Assert.Equal(120000, FileSureSupport.PullCloudRegInterval);
-            Assert.Equal(-1, FileSureSupport.PushLogInterval);
+            Assert.Equal(10, FileSureSupport.PushLogInterval);
             Assert.Equal(Path.Combine(m_root, "root", "Data"), FileSureSupport.DataFolder);
             Assert.True(Directory.Exists(CloudConfig.ArchivesFolder));
         }

@@ -31,6 +31,8 @@ namespace Tests
             Assert.Equal("1 minutes and 30 seconds", status.LastContactSpanAsString);
             status.LastContact = DateTime.Now.AddMinutes(-125.5);
             Assert.Equal("2 hours and 5 minutes", status.LastContactSpanAsString);
+            status.LastContact = DateTime.Now.AddMinutes(-1500.5);
+            Assert.Equal("25 hours and 0 minutes", status.LastContactSpanAsString);
         }
     }
 }

@@ -118,11 +118,11 @@ namespace CloudSupport
         static string GetStringValue(string valueName, string defaultValue)
         {
             Microsoft.Win32.RegistryKey regKey = GetFileSureKey();
-            string result = "";
+            string result = defaultValue;
             try
             {
                 // The cast throws when the value holds something other than a string. That
-                // exception is swallowed, so the caller gets "" and not defaultValue.
+                // exception is swallowed, so the caller gets defaultValue.
                 result = (string)regKey.GetValue(valueName, defaultValue);
             }
             catch (Exception) { }
@@ -132,11 +132,11 @@ namespace CloudSupport
         static int GetIntValue(string valueName, int defaultValue)
         {
             Microsoft.Win32.RegistryKey regKey = GetFileSureKey();
-            int result = -1;
+            int result = defaultValue;
             try
             {
-                // A value stored as anything but a DWORD fails the cast. The caller then gets -1,
-                // not defaultValue, so interval callers can see a negative number.
+                // A value stored as anything but a DWORD fails the cast. The caller then gets
+                // defaultValue.
                 result = (int)regKey.GetValue(valueName, defaultValue);
             }
             catch (Exception) { }
@@ -207,7 +207,7 @@ namespace CloudSupport
             get
             {
                 // The result is in milliseconds, e.g. the default 5 minutes gives 5 * 1000 * 60 =
-                // 300000. A failed read gives -1 * 60000 = -60000.
+                // 300000.
                 return GetIntValue("PullCloudRegInterval", 5) * 1000 * 60; // minutes
             }
         }

@@ -29,10 +29,12 @@ namespace CloudSupport
                     if (string.IsNullOrEmpty(file) == false)
                     {
                         BSSLog.Info("Running command: " + "regedit.exe / s " + file);
-                        var p = System.Diagnostics.Process.Start("regedit.exe", "/s \"" + file + "\"");
-                        p.WaitForExit();
+                        using (var p = System.Diagnostics.Process.Start("regedit.exe", "/s \"" + file + "\""))
+                        {
+                            p.WaitForExit();
 
-                        BSSLog.Info(String.Format("Process.Start result: {0}", p.ExitCode));
+                            BSSLog.Info(String.Format("Process.Start result: {0}", p.ExitCode));
+                        }
 
                         return true;
                     }

@@ -3,6 +3,7 @@ using Microsoft.WindowsAzure.Storage.Blob;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using TracerX;
@@ -44,6 +45,10 @@ namespace CloudSupport
         /// it, which forces a fresh request to the web service.
         /// </summary>
         private string m_SAS;
+        /// <summary>
+        /// The organization m_SAS was issued for; another organization asks for its own token.
+        /// </summary>
+        private string m_SASOrgID;
         private Utility.Throttle m_governer = new Utility.Throttle();
 
         public TalkToAzure(string logfolder, string orgID, string dataFolder)
@@ -118,8 +123,8 @@ namespace CloudSupport
 
         /// <summary>
         /// Returns true when nothing changed or the blob was written or removed. Returns false when
-        /// reading the shared memory or getting the container fails, and m_lastPush is then left
-        /// unchanged so the next call retries.
+        /// reading the shared memory, getting the container or writing or removing the blob fails,
+        /// and m_lastPush is then left unchanged so the next call retries.
         /// </summary>
         protected virtual bool PushSummaries()
         {
@@ -163,14 +168,16 @@ namespace CloudSupport
                     // empty one, so other machines stop seeing stale data.
                     if (string.IsNullOrEmpty(summaries))
                     {
-                        DeleteBlob(container, blobName);
+                        if (!DeleteBlob(container, blobName))
+                            return false;
                     }
                     else
                     {
-                        UploadStringBlob(container, blobName, summaries);
+                        if (!UploadStringBlob(container, blobName, summaries))
+                            return false;
                     }
 
-                    // Set only after the blob operation, so a failure that throws leaves the old
+                    // Set only after the blob operation succeeded, so a failure leaves the old
                     // value and the push is retried.
                     m_lastPush = summaries;
                     return true;
@@ -564,8 +571,8 @@ namespace CloudSupport
 
                 if (NeedToDownload(blockBlob, localCloudRegFile))
                 {
-                    DownloadBlobToFile(blockBlob, localCloudRegFile);
-                    return localCloudRegFile;
+                    if (DownloadBlobToFile(blockBlob, localCloudRegFile))
+                        return localCloudRegFile;
                 }
             }
             catch (Exception ex)
@@ -595,9 +602,8 @@ namespace CloudSupport
                 .ToDictionary(c => c.Split('=')[0],
                               c => Uri.UnescapeDataString(c.Split('=')[1]));
 
-            // The caller compares this with UtcNow. The value is parsed by DateTime.Parse, so an
-            // offset in the string is converted to local time.
-            return DateTime.Parse(parsed["se"]);
+            // The caller compares this with UtcNow, so the value is kept in UTC.
+            return DateTime.Parse(parsed["se"], null, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
         }
 
         /// <summary>
@@ -617,10 +623,8 @@ namespace CloudSupport
                     }
                     
                     //check to see if SAS is valid
-                    if (GetExpiry() > DateTime.UtcNow)
+                    if (GetExpiry() > DateTime.UtcNow && localOrgID == m_SASOrgID)
                     {
-                        // Note that the cached SAS is reused even when orgID names a different
-                        // organization than the one it was issued for.
                         if (!string.IsNullOrEmpty(m_SAS))
                         {//we're all good
                             return new CloudBlobContainer(new Uri(m_SAS));
@@ -678,10 +682,11 @@ namespace CloudSupport
                     }
 
                     // The token is cached only on success. A failed request leaves the old m_SAS,
-                    // whose expiry has already passed.
+                    // whose expiry has already passed or which is for another organization.
                     if (success)
                     {
                         m_SAS = sas;
+                        m_SASOrgID = localOrgID;
                         return new CloudBlobContainer(new Uri(sas));
                     }
 

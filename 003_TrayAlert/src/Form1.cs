@@ -236,8 +236,6 @@ namespace TrayAlert
             {
                 try
                 {
-                    this.LoadExcludeList();
-
                     // The registry value is in seconds. With the default of 300 the timer runs
                     // every 300000 ms. Combined with the limit of 10 in m_tryCount, an unreachable
                     // service closes the app after 10 ticks, about 50 minutes.
@@ -253,9 +251,11 @@ namespace TrayAlert
                     else
                         Utility.BSSLog.Info("Process locking is on");
 
+                    this.LoadExcludeList();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    BSSLog.Log.Error(ex);
                 }
 
                 this.DumpPIDs();
@@ -332,10 +332,6 @@ namespace TrayAlert
 
                 List<string> blockedProcesses = new List<string>();
 
-                // This is recorded before the rules are read. A load that throws part way is
-                // therefore not repeated until the service reports a newer update time.
-                m_dtLastRuleLoad = dtLastRuleUpdate;
-
                 blockedProcesses.Clear();
                 int iRuleCount = m_iFileSure.GetLocalRuleCount();
                 for (int i = 0; i < iRuleCount; i++)
@@ -383,6 +379,10 @@ namespace TrayAlert
                 }
 
                 m_clipboardProtector.SetProtectedProcess(blockedProcesses, bBlocksPrint);
+
+                // Recorded only after the rules were handed over, so a load that throws part way
+                // is repeated on the next tick.
+                m_dtLastRuleLoad = dtLastRuleUpdate;
             }
         }
 
@@ -552,6 +552,7 @@ namespace TrayAlert
                         strName = strName.Replace("(Locked)", "");
                         udaProcessLocked.Show("FileSure Vault", strName + " has been location locked");
                     }
+                    p.Dispose();
                 }
             }
             foreach (uint locked in removeList)

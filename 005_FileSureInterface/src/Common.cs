@@ -46,9 +46,9 @@ namespace FileSureInterface
 
                 string tsStr = string.Format("{0} minutes, {1:D2} seconds", ts.Minutes, ts.Seconds);
 
-                if (ts.Hours > 0)
+                if ((int)ts.TotalHours > 0)
                 {
-                    tsStr = string.Format("{0} hours and {1} minutes", ts.Hours, ts.Minutes);
+                    tsStr = string.Format("{0} hours and {1} minutes", (int)ts.TotalHours, ts.Minutes);
                 }
                 else if (ts.Minutes > 0)
                 {

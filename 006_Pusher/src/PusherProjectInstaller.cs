@@ -52,7 +52,7 @@ namespace Pusher
             //Gets or sets the display name to identify the service.
             this.pusherServiceInstaller.DisplayName = "FileSure Push";
             //Gets or sets the name the system uses to identify the service.
-            this.pusherServiceInstaller.ServiceName = "PushService";
+            this.pusherServiceInstaller.ServiceName = "DorleMex FileSure.cloud Push";
             //Gets or sets the services that the system must start before this service.
             this.pusherServiceInstaller.ServicesDependedOn = new[] { "soxaudit" };
             //Gets or sets a value that indicates when the service should be started.
