@@ -569,10 +569,9 @@ namespace CloudSupport
 
                 CloudBlockBlob blockBlob = (CloudBlockBlob)container.GetBlobReferenceFromServer(blockBlobName);
 
-                if (NeedToDownload(blockBlob, localCloudRegFile))
+                if (DownloadBlobToFileIfNeeded(blockBlob, localCloudRegFile))
                 {
-                    if (DownloadBlobToFile(blockBlob, localCloudRegFile))
-                        return localCloudRegFile;
+                    return localCloudRegFile;
                 }
             }
             catch (Exception ex)
