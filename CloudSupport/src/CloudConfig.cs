@@ -107,13 +107,13 @@ namespace CloudSupport
         static Microsoft.Win32.RegistryKey GetFileSureKey()
         {
             //failsafe to insure DorleMex and DorleMex\filesure keys exist
-            Microsoft.Win32.RegistryKey regKey1 = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(DorleMexKeyName());
+            Microsoft.Win32.RegistryKey dorleMexKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(DorleMexKeyName());
         
             // CreateSubKey opens the key if it is there and creates it if not. The caller owns the
             // key it gets back and must Close it.
-            Microsoft.Win32.RegistryKey regKey2 = regKey1.CreateSubKey("FileSure");
-            regKey1.Close();
-            return regKey2;
+            Microsoft.Win32.RegistryKey fileSureKey = dorleMexKey.CreateSubKey("FileSure");
+            dorleMexKey.Close();
+            return fileSureKey;
         }
         static string GetStringValue(string valueName, string defaultValue)
         {

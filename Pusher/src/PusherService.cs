@@ -129,10 +129,10 @@ namespace Pusher
                 try
                 {
                     Hashtable htLicense = new Hashtable();
-                    bool fLess10 = false;
+                    bool fServiceFound = false;
                     DateTime dtValidTo = DateTime.MinValue;
                     bool isDemo = false;
-                    bool fCurrentLicense = FileSureSupport.ValidLicense(ref htLicense, out fLess10, ref dtValidTo, ref isDemo);
+                    bool fCurrentLicense = FileSureSupport.ValidLicense(ref htLicense, out fServiceFound, ref dtValidTo, ref isDemo);
                     // A licence that is not a demo and has no expiry is left alone, even if it was
                     // reported invalid.
                     if (isDemo == false && dtValidTo == DateTime.MinValue)

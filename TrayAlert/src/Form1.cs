@@ -279,8 +279,8 @@ namespace TrayAlert
             List<string> includeList = new List<string>();
             List<string> excludeList = new List<string>();
 
-            long lCnt2 = ifsRule.GetUsernameFilterCount();
-            for (int m = 0; m < lCnt2; m++)
+            long lFilterCount = ifsRule.GetUsernameFilterCount();
+            for (int m = 0; m < lFilterCount; m++)
             {
                 bool bInclude = false;
                 string sFilter = ifsRule.GetUsernameFilter(m, ref bInclude);
@@ -301,8 +301,8 @@ namespace TrayAlert
         private List<string> BuildProcessListFromRule(IFileSureRule ifsRule)
         {
             List<string> lstProcessNames = new List<string>();
-            long lCnt3 = ifsRule.GetProgramNameFilterCount();
-            for (int n = 0; n < lCnt3; n++)
+            long lFilterCount = ifsRule.GetProgramNameFilterCount();
+            for (int n = 0; n < lFilterCount; n++)
             {
                 bool bInclude = false;
                 string sFilter = ifsRule.GetProgramNameFilter(n, ref bInclude);
@@ -471,11 +471,11 @@ namespace TrayAlert
                 return;
             }
             
-            string[] strNames = strPids.Split(new char[] { ',' });
+            string[] strPidItems = strPids.Split(new char[] { ',' });
 
-            foreach (string strName in strNames)
+            foreach (string strPid in strPidItems)
             {
-                Utility.BSSLog.Info("PID: " + strName);
+                Utility.BSSLog.Info("PID: " + strPid);
             }      
 
         }
@@ -498,12 +498,12 @@ namespace TrayAlert
                 return;
             
             // The mapping holds comma-separated PIDs, for example "120, 4488".
-            string[] strNames = strPids.Split(new char[] { ',' });
+            string[] strPidItems = strPids.Split(new char[] { ',' });
             List<uint> pidList = new List<uint>();
 
-            foreach (string strName in strNames)
+            foreach (string strPid in strPidItems)
             {
-                uint pid = Convert.ToUInt32(strName.Trim());
+                uint pid = Convert.ToUInt32(strPid.Trim());
                 pidList.Add(pid);                
             }
 

@@ -40,13 +40,13 @@ namespace Utility
         }
         public bool MatchesFilters(RALRAREXEventLogEntry evt)
         {
-            string m = "";
+            string message = "";
             // A non-empty description override replaces the event's own message as the text
             // matched against the description pattern.
             if (evt.m_descriptionOverride.Length > 0)
-                m = evt.m_descriptionOverride;
+                message = evt.m_descriptionOverride;
             else
-                m = evt.Message;
+                message = evt.Message;
 
             Wildcard wildcard;
             foreach (EventFilter filter in this)
@@ -61,10 +61,10 @@ namespace Utility
                     continue;
 
                 wildcard = new Wildcard(filter.m_description, RegexOptions.IgnoreCase | RegexOptions.Multiline);
-                if (false == wildcard.Check(m))
+                if (false == wildcard.Check(message))
                     continue;
 
-                bool arg = false;
+                bool mismatch = false;
                 // Only the first twenty insertion strings are checked; an empty pattern at a
                 // position imposes no condition there.
                 for (int i = 0; i < 20; i++)
@@ -75,19 +75,19 @@ namespace Utility
                         // pass.
                         if (evt.ReplacementStrings.Count <= i)
                         {
-                            arg = true;
+                            mismatch = true;
                             break;
                         }
 
                         wildcard = new Wildcard(filter.m_strs[i], RegexOptions.IgnoreCase | RegexOptions.Multiline);
                         if (false == wildcard.Check(evt.ReplacementStrings[i]))
                         {
-                            arg = true;
+                            mismatch = true;
                             break;
                         }
                     }
                 }
-                if (arg == true)
+                if (mismatch == true)
                     continue;
 
                 return true;
