@@ -261,7 +261,6 @@ namespace CloudSupport
                 }
 
                 var items = container.ListBlobs();
-                int count = items.Count();
                 foreach (IListBlobItem item in items)
                 {
                     if (item.GetType() == typeof(CloudBlockBlob))
@@ -312,7 +311,6 @@ namespace CloudSupport
                 }
 
                 IEnumerable<IListBlobItem> blobItems = container.ListBlobs();
-                int count = blobItems.Count();
 
                 foreach (IListBlobItem iblob in blobItems)
                 {
@@ -400,7 +398,6 @@ namespace CloudSupport
                 }
 
                 IEnumerable<IListBlobItem> blobItems = container.ListBlobs();
-                int count = blobItems.Count();
 
                 foreach (IListBlobItem iblob in blobItems)
                 {

@@ -17,8 +17,7 @@ namespace Pusher
     public class PusherService : ServiceBase
     {
         private PushPull m_ttc;
-        private 
-        System.Threading.Timer m_pulse;
+        private System.Threading.Timer m_pulse;
         private IContainer components;
         private EventLog eventLog1;
 

@@ -8,7 +8,7 @@ namespace StopTray
         {
             // Registered name must match the string the tray program registers.
             var mxshutdown = UsefulFunctions.RegisterWindowMessage("ShutdownCloudTray");
-            int retVal = UsefulFunctions.BroadcastNotifyMessage(mxshutdown, 0, 0);
+            UsefulFunctions.BroadcastNotifyMessage(mxshutdown, 0, 0);
         }
     }
 }

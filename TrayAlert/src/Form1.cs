@@ -337,15 +337,14 @@ namespace TrayAlert
                 for (int i = 0; i < iRuleCount; i++)
                 {
                     IFileSureRule rule = m_iFileSure.GetLocalRule(i);
-                    string sName = rule.RuleName;
                     if (rule.Active)
                     {
-                        // The print flag is set by any active rule with response type 34, whatever
-                        // its user filters. Process names are taken only from type-2 rules that
-                        // match the current user.
-                        if (rule.ResponseType == 34)
+                        // The print flag is set by any active ProcessLock rule, whatever its user
+                        // filters. Process names are taken only from Deny rules that match the
+                        // current user.
+                        if (rule.ResponseType == (int)RuleTypes.ProcessLock)
                             bBlocksPrint = true;
-                        if (rule.ResponseType == 2)
+                        if (rule.ResponseType == (int)RuleTypes.Deny)
                         {
                             if (CheckUser(rule))
                             {
@@ -362,12 +361,11 @@ namespace TrayAlert
                 for (int i = 0; i < iRuleCount; i++)
                 {
                     IFileSureRule rule = m_iFileSure.GetMasterRule(i);
-                    string sName = rule.RuleName;
                     if (rule.Active)
                     {
-                        if (rule.ResponseType == 34)
+                        if (rule.ResponseType == (int)RuleTypes.ProcessLock)
                             bBlocksPrint = true;
-                        if (rule.ResponseType == 2)
+                        if (rule.ResponseType == (int)RuleTypes.Deny)
                         {
                             if (CheckUser(rule))
                             {
@@ -536,14 +534,14 @@ namespace TrayAlert
 
                 if (p != null)
                 {
-                    int iHandle = p.MainWindowHandle.ToInt32();
-                    string strName = Utility.UsefulFunctions.GetWindowText((IntPtr)iHandle);
+                    IntPtr hWnd = p.MainWindowHandle;
+                    string strName = Utility.UsefulFunctions.GetWindowText(hWnd);
                     // This tick runs every second, so the prefix is added only if it is not
                     // already in the title.
                     if (strName.Contains("(Locked)") == false)
                     {
                         strName = "(Locked) " + strName;
-                        Utility.UsefulFunctions.SetWindowText((IntPtr)iHandle, strName);
+                        Utility.UsefulFunctions.SetWindowText(hWnd, strName);
                     }
                     // The notice appears only for PIDs missing from the previous tick's list. A
                     // PID that drops out and comes back is announced again.
