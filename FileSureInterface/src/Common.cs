@@ -76,10 +76,10 @@ namespace FileSureInterface
         public string Filter{ get; set; } //The text of the filter, e.g. ict_grp
         public bool IsInclude{ get; set; } //Include or exclude
 
-        public RuleFilter(string f, bool i)
+        public RuleFilter(string filter, bool isInclude)
         {
-            this.Filter = f;
-            this.IsInclude = i;
+            this.Filter = filter;
+            this.IsInclude = isInclude;
         }
     }
 }
